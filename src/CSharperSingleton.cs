@@ -1,0 +1,21 @@
+namespace XXEngine
+{
+    /// <summary>
+    /// CSharper单例
+    /// </summary>
+    public class CSharperSingleton<T> where T : new()
+    {
+        private static T m_Instance = default(T);
+
+        public static T Instance
+        {
+            get
+            {
+                if (m_Instance == null)
+                    m_Instance = (m_Instance == null) ? new T() : default(T);
+
+                return m_Instance;
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace XXEngine
+{
+    public enum LoadMode
+    {
+        Resources,
+        Assetbundle,
+    }
+}

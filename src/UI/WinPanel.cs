@@ -1,0 +1,6 @@
+namespace XXEngine.UI
+{
+    public class WinPanel : UiPanel
+    {
+    }
+}
