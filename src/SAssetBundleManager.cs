@@ -88,7 +88,28 @@ namespace XXEngine
         /// </summary>
         public SAssetBundleRelationManager LoadAssetBundleAsync(string bundleName, Action<string, float> callback)
         {
-            return null;
+            if (!_manifestHelper.ContainsKey(bundleName)) {
+                Log.Warning(bundleName + " ManifestAsset Is Not Load...");
+                return null;
+            }
+
+            if (IsLoadAssetBundle(bundleName)) return _loadHelper[bundleName];
+
+            SAssetBundleRelationManager tmpRelManager = new SAssetBundleRelationManager(bundleName);
+            _loadHelper.Add(bundleName, tmpRelManager);
+
+            // 先加载所依赖资源，再异步加载自己
+            string[] dependences = _manifestHelper[bundleName].GetAllDependencies(bundleName);
+            tmpRelManager.SetDependences(dependences);
+            for (int i = 0; i < dependences.Length; i++) {
+                LoadAssetBundleDependences(dependences[i], bundleName);
+            }
+
+            StartCoroutine(tmpRelManager.AssetBundleLoader.LoadAssetBundleAsync((name, progress) => {
+                if (progress >= 1) tmpRelManager.BundleFinish(name);
+                if (callback != null) callback(name, progress);
+            }));
+            return tmpRelManager;
         }
 
         // 记录依赖关系 加载依赖的资源
