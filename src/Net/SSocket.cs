@@ -86,7 +86,11 @@ namespace XXEngine.Net
                     }
                 };
 
-                _socket.ConnectAsync(e);
+                // 同步完成时不会触发Completed
+                if (!_socket.ConnectAsync(e)) {
+                    OnConnectComplete(_socket, e);
+                    if (callBack != null) callBack();
+                }
             } catch (Exception) {
                 return false;
             }
