@@ -92,6 +92,9 @@ namespace UnityEngine
             s_Invokes.RemoveAll(e => ReferenceEquals(e.Owner, owner));
         }
 
+        /// <summary>
+        /// Each due invoke fires once a frame, in the order of its due time.
+        /// </summary>
         static void RunInvokes()
         {
             while (true)
@@ -102,15 +105,9 @@ namespace UnityEngine
                     if (e.Due <= time && e.Frame != frameCount && (next == null || e.Due < next.Due)) next = e;
                 }
                 if (next == null) return;
-                if (next.Owner == null || next.Rate < 0)
-                {
-                    s_Invokes.Remove(next);
-                }
-                else
-                {
-                    next.Due += next.Rate;
-                    if (next.Rate <= 0) next.Frame = frameCount;
-                }
+                next.Frame = frameCount;
+                next.Due += next.Rate;
+                if (next.Owner == null || next.Rate < 0) s_Invokes.Remove(next);
                 if (next.Owner != null) next.Owner.SendMessage(next.Method);
             }
         }

@@ -14,7 +14,9 @@ namespace XXEngine.Tests
 
             go.StartTimer(3, t => got.Add(t));
             Assert.Equal(new[] { 3f }, got);
-            Engine.Step(4, 1f);
+            Engine.Step(1, 1f);
+            Assert.Equal(new[] { 3f, 2f }, got);
+            Engine.Step(3, 1f);
 
             Assert.Equal(new[] { 3f, 2f, 1f, 0f }, got);
             Assert.Null(go.GetComponent<STimer>());
