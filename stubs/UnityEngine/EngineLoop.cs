@@ -37,8 +37,8 @@ namespace UnityEngine
         static bool s_InFrame;
         static bool s_InEndOfFrame;
 
-        public static float time { get; private set; }
-        public static int frameCount { get; private set; }
+        internal static float time;
+        internal static int frameCount;
 
         /// <summary>
         /// A thread-pool callback's exception is logged and the program goes on, as in the engine.

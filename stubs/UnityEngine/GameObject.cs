@@ -13,10 +13,6 @@ namespace UnityEngine
 
         public int layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -29,11 +25,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return m_Transform; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return this; }
         }
 
         public bool activeSelf
@@ -78,7 +69,7 @@ namespace UnityEngine
 
         internal Component AddComponent(Type componentType, Action<Component> beforeAwake)
         {
-            if (typeof(Transform).IsAssignableFrom(componentType))
+            if (componentType == typeof(RectTransform))
             {
                 if (!(m_Transform is RectTransform)) ReplaceTransform(new RectTransform());
                 return m_Transform;

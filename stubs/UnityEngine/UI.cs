@@ -124,7 +124,6 @@ namespace UnityEngine.UI
             None,
             ColorTint,
             SpriteSwap,
-            Animation,
         }
 
         public Transition transition = Transition.ColorTint;
@@ -178,14 +177,11 @@ namespace UnityEngine.UI
         {
             ConstantPixelSize,
             ScaleWithScreenSize,
-            ConstantPhysicalSize,
         }
 
         public enum ScreenMatchMode
         {
             MatchWidthOrHeight,
-            Expand,
-            Shrink,
         }
 
         public ScaleMode uiScaleMode;

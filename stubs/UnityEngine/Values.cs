@@ -84,11 +84,6 @@ namespace UnityEngine
             return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         }
 
-        public static Vector3 operator *(Vector3 a, float d)
-        {
-            return new Vector3(a.x * d, a.y * d, a.z * d);
-        }
-
         public static bool operator ==(Vector3 a, Vector3 b)
         {
             return a.x == b.x && a.y == b.y && a.z == b.z;
@@ -165,16 +160,13 @@ namespace UnityEngine
     public enum CameraClearFlags
     {
         Skybox = 1,
-        SolidColor = 2,
         Depth = 3,
-        Nothing = 4,
     }
 
     public enum RenderMode
     {
         ScreenSpaceOverlay,
         ScreenSpaceCamera,
-        WorldSpace,
     }
 
     public class Camera : Component

@@ -19,9 +19,11 @@ namespace XXEngine.Tests
             Application.dataPath = Path.Combine(AppContext.BaseDirectory, "Assets");
         }
 
+        public static int Frame;
+
         public static void Step(int frames = 1, float seconds = 0.1f)
         {
-            for (int i = 0; i < frames; i++) EngineLoop.Step(seconds);
+            for (int i = 0; i < frames; i++, Frame++) EngineLoop.Step(seconds);
         }
 
         /// <summary>
@@ -31,7 +33,7 @@ namespace XXEngine.Tests
         {
             for (int i = 0; i < maxFrames && !done(); i++)
             {
-                EngineLoop.Step(0.02f);
+                Step(1, 0.02f);
                 System.Threading.Thread.Sleep(10);
             }
             return done();

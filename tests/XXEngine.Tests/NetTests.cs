@@ -187,7 +187,7 @@ namespace XXEngine.Tests
         static List<SReadPacket> Received(List<int> frames)
         {
             var got = new List<SReadPacket>();
-            SNetMgr.ReceiveCallBack = p => { lock (got) got.Add(p); frames.Add(EngineLoop.frameCount); };
+            SNetMgr.ReceiveCallBack = p => { lock (got) got.Add(p); frames.Add(Engine.Frame); };
             return got;
         }
 
