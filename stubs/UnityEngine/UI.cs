@@ -109,7 +109,6 @@ namespace UnityEngine.UI
 
     public class Text : Graphic
     {
-        public string text;
     }
 
     public struct SpriteState

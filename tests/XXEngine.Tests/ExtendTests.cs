@@ -44,11 +44,12 @@ namespace XXEngine.Tests
             Assert.NotNull(uiChild.GetRectTransform());
 
             var prefab = new GameObject("prefab");
-            prefab.AddComponent<Text>().text = "copied";
+            var sprite = new Sprite();
+            prefab.AddComponent<Image>().sprite = sprite;
             prefab.CreateLocalEmptyChild("inner");
             var copy = root.CreateLocalChildByPrefab(prefab);
             Assert.Equal("prefab", copy.name);
-            Assert.Equal("copied", copy.GetComponent<Text>().text);
+            Assert.Same(sprite, copy.GetComponent<Image>().sprite);
             Assert.NotNull(copy.transform.Find("inner"));
             Assert.Null(root.CreateLocalChildByPrefab(null));
 
