@@ -78,8 +78,12 @@ namespace UnityEngine
             RunRoutines(true);
             s_InEndOfFrame = false;
             s_InFrame = false;
-            foreach (Object obj in s_Destroys.ToArray()) DestroyNow(obj);
-            s_Destroys.Clear();
+            while (s_Destroys.Count > 0)
+            {
+                Object[] due = s_Destroys.ToArray();
+                s_Destroys.Clear();
+                foreach (Object obj in due) DestroyNow(obj);
+            }
         }
 
         internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float rate)
