@@ -15,7 +15,7 @@ namespace XXEngine.Tests
 
         static string WriteBundles()
         {
-            string dir = Directory.CreateTempSubdirectory().FullName;
+            string dir = Directory.CreateTempSubdirectory().CreateSubdirectory("Windows").FullName;
             Bundle(dir, "Windows", "AssetBundleManifest", "common.ld:\nui.main.ld: common.ld\nui.shop.ld: common.ld\nscenes.u3d:\n");
             Bundle(dir, "common.ld", "Font.txt", "font");
             Bundle(dir, "ui.main.ld", "Panel.txt", "panel", "Icon.png", "icon");
@@ -78,6 +78,25 @@ namespace XXEngine.Tests
             Assert.True(SAssetBundleManager.IsLoadAssetBundle("scenes.u3d"));
             Assert.Equal("battle", SceneManager.GetActiveScene().name);
             Close();
+        }
+
+        [Fact]
+        public void WithoutABundlePathTheBundlesComeFromStreamingAssets()
+        {
+            Close();
+            SAssetBundleManager.AssetBundlePath = "";
+            Application.streamingAssetsPath = Path.GetDirectoryName(Dir);
+            try
+            {
+                SResources.Mode = LoadMode.Assetbundle;
+                Assert.Equal("panel", ((TextAsset)SResources.Load("UI/Main/Panel")).text);
+                Assert.Equal(SPathTools.GetAppFilePath(), SAssetBundleManager.AssetBundlePath);
+                Close();
+            }
+            finally
+            {
+                Application.streamingAssetsPath = null;
+            }
         }
 
         [Fact]
