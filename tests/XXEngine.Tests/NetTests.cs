@@ -287,7 +287,7 @@ namespace XXEngine.Tests
                 {
                     SUdpNetMgr.SendMessage(packet);
                     Engine.Step();
-                    Thread.Sleep(200);
+                    Thread.Sleep(300);
                     Engine.Step(5);
                 }
                 Exchange(Packet(5, "ping"));
