@@ -136,7 +136,8 @@ namespace XXEngine
 
             foreach (Object one in objs)
             {
-                tmpObj.AddResObj(one.name, one);
+                if (one != null)
+                    tmpObj.AddResObj(one.name, one);
             }
         }
 
@@ -189,13 +190,6 @@ namespace XXEngine
         {
             if (!bundleName.EndsWith(".ld")) bundleName += ".ld";
             Object[] resObjs = null;
-            // 优先缓存加载
-            if (_bundleResHelper.ContainsKey(bundleName))
-            {
-                resObjs = _bundleResHelper[bundleName].GetAllResObjs().ToArray();
-                return resObjs;
-            }
-
             if (IsLoadAssetBundle(bundleName))
             {
                 resObjs = _loadHelper[bundleName].AssetBundleLoader.ResLoader.LoadAllAssets();
@@ -212,12 +206,6 @@ namespace XXEngine
         {
             if (!bundleName.EndsWith(".ld")) bundleName += ".ld";
             Object[] resObjs = null;
-            // 优先缓存加载
-            if (_bundleResHelper.ContainsKey(bundleName))
-            {
-                return _bundleResHelper[bundleName].GetAllResObjs<T>().ToArray();
-            }
-
             if (IsLoadAssetBundle(bundleName))
             {
                 resObjs = _loadHelper[bundleName].AssetBundleLoader.ResLoader.LoadAllAssets<T>();
@@ -292,13 +280,6 @@ namespace XXEngine
             if (loadingCallBack == null)
                 return;
 
-            // 优先缓存加载
-            if (_bundleResHelper.ContainsKey(bundleName)) {
-                Object[] resObjs2 = _bundleResHelper[bundleName].GetAllResObjs().ToArray();
-                loadingCallBack(resObjs2, 1);
-                return;
-            }
-
             if (IsLoadAssetBundle(bundleName)) {
                 UnitySingleton<SAssetBundleManager>.Instance.StartCoroutine(
                     _loadHelper[bundleName].AssetBundleLoader.ResLoader.LoadAllAssetAsync((tmpObj, progress) => {
@@ -324,8 +305,8 @@ namespace XXEngine
         public static void UnLoadAsset(params Object[] objs) {
             if (_bundleResHelper.Count <= 0) return;
 
-            foreach (KeyValuePair<string, SAssetBundleObjects> item in _bundleResHelper) {
-                foreach (Object one in objs) {
+            foreach (Object one in objs) {
+                foreach (KeyValuePair<string, SAssetBundleObjects> item in _bundleResHelper) {
                     Object tmp = item.Value.GetResObj(one.name);
                     if (tmp != null) {
                         Log.Error("UnLoadAsset:" + tmp + " --- " + one);
@@ -334,7 +315,7 @@ namespace XXEngine
                             if (item.Value.ResCount <= 0) {
                                 UnLoadBundle(item.Key.Substring(0, item.Key.Length - ".ld".Length));
                             }
-                            return;
+                            break;
                         }
                     }
                 }

@@ -65,14 +65,17 @@ namespace XXEngine.Tests
             Assert.True(SAssetBundleManager.IsLoadAssetBundle("common.ld"));
             Assert.Same(panel, SResources.Load<TextAsset>("UI/Main/Panel"));
             Assert.Contains("SResources Load Method resPath Is Null...", Engine.Logged(() => Assert.Null(SResources.Load(""))));
+            Assert.Contains("res not contain", Engine.Logged(() => Assert.Null(SResources.Load("UI/Main/Missing"))));
             Close();
         }
 
         [Fact]
         public void LoadAllGivesTheBundlesAssetsAndLoadSceneOpensTheSceneBundle()
         {
+            SResources.Load("UI/Shop/Shop");
             Assert.Equal(new[] { "Coin", "Shop" }, SResources.LoadAll("UI/Shop/All").Select(o => o.name).OrderBy(n => n));
-            Assert.Equal(2, SResources.LoadAll<TextAsset>("UI/Shop/All").Length);
+            Assert.Equal(2, SResources.LoadAll("UI/Main/All").Length);
+            Assert.Equal(new[] { "Panel" }, SResources.LoadAll<TextAsset>("UI/Main/All").Select(o => o.name));
 
             SResources.LoadScene("Scenes/Battle");
             Assert.True(SAssetBundleManager.IsLoadAssetBundle("scenes.u3d"));
@@ -106,11 +109,12 @@ namespace XXEngine.Tests
             TextAsset asset = null;
             Object[] all = null;
             SAssetBundleManager.LoadAssetAnync<TextAsset>("ui.main", "Panel", (a, p) => { progress.Add(p); asset = a; });
-            SAssetBundleManager.LoadAllAssetsAsync("ui.shop", (a, p) => all = a);
             Assert.Null(asset);
             Engine.Step(2);
             Assert.Equal(new[] { 0f, 0.5f, 1f }, progress);
             Assert.Equal("panel", asset.text);
+            SAssetBundleManager.LoadAllAssetsAsync("ui.main", (a, p) => all = a);
+            Engine.Step(2);
             Assert.Equal(2, all.Length);
 
             var bundleProgress = new List<float>();
@@ -131,16 +135,17 @@ namespace XXEngine.Tests
         {
             var panel = SResources.Load("UI/Main/Panel");
             var shop = SResources.Load("UI/Shop/Shop");
+            var coin = SResources.Load("UI/Shop/Coin");
 
             SResources.UnLoadAsset("UI/Main/Panel");
             Assert.False(SAssetBundleManager.IsLoadAssetBundle("ui.main.ld"));
             Assert.True(panel == null);
             Assert.True(SAssetBundleManager.IsLoadAssetBundle("common.ld"));
 
-            SResources.UnLoadAsset(shop);
+            SResources.UnLoadAsset(shop, coin);
             Assert.False(SAssetBundleManager.IsLoadAssetBundle("ui.shop.ld"));
             Assert.False(SAssetBundleManager.IsLoadAssetBundle("common.ld"));
-            Assert.True(shop == null);
+            Assert.True(shop == null && coin == null);
 
             var again = SResources.Load("UI/Main/Panel");
             SResources.UnLoadAllAssetBundle();
