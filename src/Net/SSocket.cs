@@ -290,6 +290,11 @@ namespace XXEngine.Net
 
         // 重新连接
         public bool ReConnect(Action callBack) {
+            if (_socketType == SSocketType.udp) {
+                if (!UDPConnect(_connectInfo.Ip, _connectInfo.Port)) return false;
+                if (callBack != null) callBack();
+                return true;
+            }
             return Connect(_connectInfo.Ip, _connectInfo.Port, callBack);
         }
 
@@ -298,8 +303,7 @@ namespace XXEngine.Net
             // 关闭当前socket
             if (_socket != null) {
                 try {
-                    if (_socket.Connected)
-                        _socket.Close();
+                    _socket.Close();
                     Log.Critical("SSocket: 断开连接...");
                 } catch (Exception e) {
                     Log.Error("SSocket: 断开连接错误..." + e);

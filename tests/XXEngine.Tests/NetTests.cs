@@ -21,6 +21,7 @@ namespace XXEngine.Tests
         readonly Socket _udp;
         readonly HttpListener _http;
         public readonly int Port;
+        public EndPoint LastFrom;
 
         public static int FreePort()
         {
@@ -70,6 +71,7 @@ namespace XXEngine.Tests
                     {
                         EndPoint from = new IPEndPoint(IPAddress.Any, 0);
                         int n = _udp.ReceiveFrom(buffer, ref from);
+                        LastFrom = from;
                         Thread.Sleep(50);
                         for (int i = 0; i < copies; i++) _udp.SendTo(buffer, n, SocketFlags.None, from);
                     }
@@ -109,6 +111,11 @@ namespace XXEngine.Tests
             var buffer = new byte[4096];
             int n;
             while ((n = s.Read(buffer)) > 0) s.Write(buffer, 0, n);
+        }
+
+        public void SendToLast(byte[] data)
+        {
+            _udp.SendTo(data, LastFrom);
         }
 
         public void Dispose()
@@ -294,9 +301,19 @@ namespace XXEngine.Tests
                 Assert.Equal(3, got.Count);
                 Assert.Equal("ping", Encoding.UTF8.GetString(got[0].Body));
 
+                // closed: the old port gets nothing; ReConnect opens it again over UDP
+                SUdpNetMgr.Disconnect();
+                peer.SendToLast(Packet(801, "late").PacketBytes);
+                Thread.Sleep(100);
+                int reconnected = 0;
+                SUdpNetMgr.ReConnect(() => reconnected++);
+                Assert.Equal(1, reconnected);
+                Exchange(Packet(901, "again"));
+                Assert.Equal(new short[] { 5, 5, 5, 901, 901, 901 }, got.Select(p => p.MesgId));
+
                 SUdpNetMgr.SetRecvBufferLimit(1);
                 Exchange(Packet(6, "pong"));
-                Assert.Equal(4, got.Count);
+                Assert.Equal(7, got.Count);
                 SUdpNetMgr.Disconnect();
             }
         }
