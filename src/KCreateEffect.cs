@@ -10,9 +10,9 @@ namespace XXEngine
         [ContextMenu("CreateEffect")]
         void CreateEffect()
         {
-            for (int i = 0; i < transform.childCount; i++)
+            for (int i = transform.childCount - 1; i >= 0; i--)
             {
-                Destroy(transform.GetChild(i));
+                DestroyImmediate(transform.GetChild(i).gameObject);
             }
             
             var resFiles = System.IO.Directory.GetFiles(Application.dataPath + "/Resources/" + EffectPath, "*.*", System.IO.SearchOption.AllDirectories);

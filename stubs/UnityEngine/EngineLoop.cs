@@ -184,7 +184,7 @@ namespace UnityEngine
             if (obj != null && !s_Destroys.Contains(obj)) s_Destroys.Add(obj);
         }
 
-        static void DestroyNow(Object obj)
+        internal static void DestroyNow(Object obj)
         {
             if (obj == null) return;
             if (obj is GameObject go)

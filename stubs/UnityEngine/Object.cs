@@ -52,6 +52,14 @@ namespace UnityEngine
             EngineLoop.Destroy(obj);
         }
 
+        /// <summary>
+        /// At once, as in the editor.
+        /// </summary>
+        public static void DestroyImmediate(Object obj)
+        {
+            EngineLoop.DestroyNow(obj);
+        }
+
         public static void DontDestroyOnLoad(Object target)
         {
         }
@@ -77,20 +85,22 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Copies the hierarchy, each component with its fields.
+        /// Copies the hierarchy, each component with the fields that the serializer keeps; Awake runs
+        /// once the whole copy stands.
         /// </summary>
         public static GameObject Instantiate(GameObject original)
         {
-            GameObject copy = Copy(original);
+            GameObject copy = Copy(original, null);
             copy.name = original.name + "(Clone)";
             return copy;
         }
 
-        static GameObject Copy(GameObject original)
+        static GameObject Copy(GameObject original, Transform parent)
         {
             GameObject copy = new GameObject(original.name);
+            copy.SetActive(false);
+            copy.transform.SetParent(parent, false);
             copy.layer = original.layer;
-            copy.SetActive(original.activeSelf);
             if (original.transform is RectTransform) copy.AddComponent<RectTransform>();
             copy.transform.localPosition = original.transform.localPosition;
             copy.transform.eulerAngles = original.transform.eulerAngles;
@@ -102,18 +112,25 @@ namespace UnityEngine
             }
             foreach (Transform child in original.transform)
             {
-                Copy(child.gameObject).transform.SetParent(copy.transform, false);
+                Copy(child.gameObject, copy.transform);
             }
+            copy.SetActive(original.activeSelf);
             return copy;
         }
 
+        /// <summary>
+        /// Public fields of values, strings, engine objects and arrays of them, the arrays copied.
+        /// </summary>
         static void CopyFields(Component from, Component to)
         {
             for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
             {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
                 {
-                    f.SetValue(to, f.GetValue(from));
+                    Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+                    object value = f.GetValue(from);
+                    if (type.IsValueType || type == typeof(string) || typeof(Object).IsAssignableFrom(type))
+                        f.SetValue(to, value is Array array ? array.Clone() : value);
                 }
             }
         }

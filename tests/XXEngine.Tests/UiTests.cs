@@ -120,6 +120,26 @@ namespace XXEngine.Tests
             Done(go);
         }
 
+        [Fact]
+        public void APanelMadeFromAPrefabCollectsItsOwnChildren()
+        {
+            var prefab = new GameObject("Prefab");
+            Child(prefab, "Btn_Ok", typeof(Button));
+            Child(prefab, "Lab_Name", typeof(Text));
+            var original = prefab.AddComponent<TestPanel>();
+            var root = new GameObject("Root");
+
+            var copy = root.CreateLocalChildByPrefab(prefab).GetComponent<TestPanel>();
+            var ok = copy.transform.Find("Btn_Ok").GetComponent<Button>();
+            ok.onClick.Invoke();
+
+            Assert.Equal(new Object[] { ok, copy.transform.Find("Lab_Name").GetComponent<Text>() }, copy.UIComponents.Values);
+            Assert.Equal(new Object[] { prefab.transform.Find("Btn_Ok").GetComponent<Button>(), prefab.transform.Find("Lab_Name").GetComponent<Text>() }, original.UIComponents.Values);
+            Assert.Equal(new[] { "Btn_Ok" }, copy.Clicked);
+            Assert.Empty(original.Clicked);
+            Done(prefab, root);
+        }
+
         static STabButton Tab(string name)
         {
             var go = new GameObject(name);
@@ -244,7 +264,9 @@ namespace XXEngine.Tests
             var menu = typeof(KCreateEffect).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Single(m => m.GetCustomAttribute<ContextMenu>() != null);
 
             menu.Invoke(effect, null);
+            string log = Engine.Logged(() => menu.Invoke(effect, null));
 
+            Assert.DoesNotContain("Error:", log);
             Assert.Equal(1, go.transform.childCount);
             var dir = go.transform.Find("effect_fire");
             Assert.Equal(new[] { "f1", "f2" }, Enumerable.Range(0, dir.childCount).Select(i => dir.GetChild(i).name).OrderBy(n => n));
