@@ -64,11 +64,6 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
-            return AddComponent(componentType, null);
-        }
-
-        internal Component AddComponent(Type componentType, Action<Component> beforeAwake)
-        {
             if (componentType == typeof(RectTransform))
             {
                 if (!(m_Transform is RectTransform)) ReplaceTransform(new RectTransform());
@@ -78,7 +73,6 @@ namespace UnityEngine
             c.m_GameObject = this;
             if (c.NeedsRectTransform && !(m_Transform is RectTransform)) ReplaceTransform(new RectTransform());
             SetSerializedDefaults(c);
-            if (beforeAwake != null) beforeAwake(c);
             m_Components.Add(c);
             if (c is MonoBehaviour b)
             {

@@ -108,7 +108,7 @@ namespace UnityEngine
             foreach (Component c in original.m_Components.ToArray())
             {
                 if (c is Transform) continue;
-                copy.AddComponent(c.GetType(), added => CopyFields(c, added));
+                CopyFields(c, copy.AddComponent(c.GetType()));
             }
             foreach (Transform child in original.transform)
             {
