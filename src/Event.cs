@@ -169,7 +169,7 @@ namespace XXEngine
             List<Delegate> handleList = new List<Delegate>();
             if (EventBuffer.ContainsKey(key))
             {
-                handleList = EventBuffer[key];
+                handleList = new List<Delegate>(EventBuffer[key]);
             }
             else {
                 Log.Warning("This event key is not exist: " + key);

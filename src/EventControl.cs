@@ -125,6 +125,7 @@ namespace XXEngine
                 {
                     Instance.RemvoeListener(item.key, item.handler);
                 }
+                EventInfoDict.Remove(obj);
             }
         }
 

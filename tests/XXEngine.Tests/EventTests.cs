@@ -66,6 +66,28 @@ namespace XXEngine.Tests
         }
 
         [Fact]
+        public void ListenersMayRemoveThemselvesOrAddOthersWhileDispatched()
+        {
+            var owner = new object();
+            var got = new List<string>();
+            Action once = null;
+            once = () =>
+            {
+                got.Add("once");
+                owner.RemvoeListener("changing", once);
+                owner.AddListener("changing", () => got.Add("added"));
+            };
+            owner.AddListener("changing", once);
+            owner.AddListener("changing", () => got.Add("kept"));
+
+            owner.Dispatch("changing");
+            owner.Dispatch("changing");
+
+            Assert.Equal(new[] { "once", "kept", "kept", "added" }, got);
+            owner.RemvoeListener();
+        }
+
+        [Fact]
         public void UnknownKeyOnlyWarns()
         {
             string log = Engine.Logged(() =>
