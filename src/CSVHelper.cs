@@ -21,7 +21,7 @@ namespace XXEngine
             // throws.
             string str = binAsset.text;
             //将整个字符串以换行符为标志拆分
-            string[] groups = str.Split('\n');
+            string[] groups = str.Replace("\r\n", "\n").Split('\n');
             //先去除前两行数据项，并且生成一个组数据
             for (int i = 2; i < groups.Length; i++)
             {

@@ -17,6 +17,11 @@ namespace XXEngine.Tests
             Assert.Equal(new[] { "1", "2" }, rows.Keys.ToArray());
             Assert.Equal(new[] { "1", "Knight", "100" }, rows["1"]);
             Assert.Equal("80", rows["2"][2]);
+
+            File.WriteAllText(Path.Combine(Application.dataPath, "Resources/Data/crlf.csv"), "id,name\r\nint,string\r\n1,Knight\r\n\r\n");
+            var crlf = CSVHelper.Read("Data/crlf");
+            Assert.Equal(new[] { "1" }, crlf.Keys.ToArray());
+            Assert.Equal(new[] { "1", "Knight" }, crlf["1"]);
         }
 
         [Fact]
