@@ -70,16 +70,15 @@ namespace XXEngine
 
         public IEnumerator LoadAssetBundleAsync(Action<string, float> loadProgress)
         {
-            // Searches differently from LoadAssetBundle: AssetBundlePath/name first, then the
-            // platform persistent folder, then streaming assets, all without the manifest
-            // subfolder.
-            string pathBundle = (SAssetBundleManager.AssetBundlePath + "/" + BundleName);
+            // Searches AssetBundlePath first, then the platform persistent folder, then streaming
+            // assets, each with the manifest subfolder.
+            string pathBundle = BundlePersistentDataPath;
             if (!File.Exists(pathBundle))
             {
-                pathBundle = SPathTools.GetPlatformPersistentDataPath() + "/" + BundleName;
-                if (!File.Exists((SPathTools.GetPlatformPersistentDataPath() + "/" + BundleName)))
+                pathBundle = Path.Combine(SPathTools.GetPlatformPersistentDataPath(), SAssetBundleManager.GetManifestAssetResPath(BundleName), BundleName);
+                if (!File.Exists(pathBundle))
                 {
-                    pathBundle = SPathTools.GetPlatformStreamingAssetsPathDataPath() + "/" + BundleName;
+                    pathBundle = BundleStreamingAssetsDataPath;
                 }
             }
             AssetBundleCreateRequest request = AssetBundle.LoadFromFileAsync(pathBundle);
@@ -90,9 +89,9 @@ namespace XXEngine
                 if (loadProgress != null) loadProgress(BundleName, request.progress);
                 yield return request.progress;
             }
-            // Success is judged by progress reaching 1; only then is ResLoader set and the final
-            // callback sent, so a failed load leaves ResLoader null.
-            if (request.progress >= 1.0f)
+            // Success is judged by progress reaching 1 with a bundle; only then is ResLoader set and
+            // the final callback sent, so a failed load leaves ResLoader null.
+            if (request.progress >= 1.0f && request.assetBundle != null)
             {
                 _resLoader = new KAssetBundleResLoader(request.assetBundle);
                 if (loadProgress != null) loadProgress(BundleName, request.progress);

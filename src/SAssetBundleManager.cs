@@ -162,7 +162,7 @@ namespace XXEngine
 			}
 			else
 			{
-				resObj = LoadAssetBundle(bundleName).AssetBundleLoader.ResLoader.LoadAsset(resName);
+				resObj = LoadAssetBundle(bundleName)?.AssetBundleLoader.ResLoader.LoadAsset(resName);
 			}
 			AddBundleRes(bundleName, resObj);
 			return resObj;
@@ -326,7 +326,7 @@ namespace XXEngine
         /// 卸载指定AssetBundle资源
         /// </summary>
         public static void UnLoadAssetBundleRes(string bundleName, string resName) {
-            if (_bundleResHelper.Count <= 0) return;
+            if (!_bundleResHelper.ContainsKey(bundleName + ".ld")) return;
 
             SAssetBundleObjects tmpObj = _bundleResHelper[bundleName + ".ld"];
             tmpObj.ReleaseResObj(resName);
@@ -339,7 +339,7 @@ namespace XXEngine
         /// 卸载bundle
         /// </summary>
         public static void UnLoadBundle(string bundleName) {
-            if (_bundleResHelper.Count <= 0) return;
+            if (_loadHelper.Count <= 0) return;
             bundleName = bundleName + ".ld";
             if (!IsLoadAssetBundle(bundleName)) return;
 
@@ -348,14 +348,17 @@ namespace XXEngine
 
             for (int i = 0; i < dependences.Length; i++) {
                 _loadHelper[dependences[i]].RemoveReference(bundleName);
-                if (_loadHelper[dependences[i]].ReferBundleList.Count <= 0)
+                if (_loadHelper[dependences[i]].ReferBundleList.Count <= 0) {
                     _loadHelper.Remove(dependences[i]);
+                    _bundleResHelper.Remove(dependences[i]); // 其资源已随bundle卸载
+                }
             }
 
             tmpResManager.AssetBundleLoader.Dispose();
 
             _loadHelper.Remove(bundleName);
-            _bundleResHelper[bundleName].ReleaseAllResObj();
+            if (_bundleResHelper.ContainsKey(bundleName))
+                _bundleResHelper[bundleName].ReleaseAllResObj();
             _bundleResHelper.Remove(bundleName);            
             Resources.UnloadUnusedAssets(); // 释放缓存
         }
@@ -364,7 +367,7 @@ namespace XXEngine
         /// 卸载所有AssetBundle
         /// </summary>
         public static void UnLoadAllAssetBundle() {
-            if (_bundleResHelper.Count <= 0) return;
+            if (_loadHelper.Count <= 0) return;
 
             foreach (KeyValuePair<string, SAssetBundleRelationManager> item in _loadHelper) {
                 item.Value.AssetBundleLoader.Dispose();

@@ -32,7 +32,8 @@ namespace XXEngine
         {
             resName = resName.ToLower();
             if (_objHelper.ContainsKey(resName)) {
-                ReleaseResObj(_objHelper[resName]);
+                _objHelper.Remove(resName);
+                Resources.UnloadUnusedAssets(); // 释放缓存
             } else {
                 Log.Warning("release object name is not exit == " + resName);
             }
@@ -71,7 +72,7 @@ namespace XXEngine
             List<T> allResList = new List<T>();
             foreach (var item in _objHelper)
             {
-                allResList.Add(item.Value as T);
+                if (item.Value is T) allResList.Add((T)item.Value);
             }
             return allResList;
         }

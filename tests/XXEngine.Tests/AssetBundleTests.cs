@@ -21,6 +21,9 @@ namespace XXEngine.Tests
             Bundle(dir, "ui.main.ld", "Panel.txt", "panel", "Icon.png", "icon");
             Bundle(dir, "ui.shop.ld", "Shop.txt", "shop", "Coin.txt", "coin");
             Bundle(dir, "scenes.u3d", "Battle.unity", "scene");
+            string sub = Directory.CreateDirectory(Path.Combine(dir, "sub")).FullName;
+            Bundle(sub, "Extra", "AssetBundleManifest", "extra.ld:\ngone.ld:\n");
+            Bundle(sub, "extra.ld", "Gem.txt", "gem");
             return dir;
         }
 
@@ -127,6 +130,15 @@ namespace XXEngine.Tests
             Assert.Equal(new[] { 0f, 0.5f, 1f }, bundleProgress);
             Assert.True(relation.IsBundleLoadFinish);
             Assert.Equal("panel", ((TextAsset)relation.AssetBundleLoader.ResLoader.LoadAsset("panel")).text);
+
+            // a bundle in the manifest's subfolder, and one whose file is missing
+            SAssetBundleManager.LoadManifestAsset("sub/Extra");
+            var extra = SAssetBundleManager.Instance.LoadAssetBundleAsync("extra.ld", null);
+            var gone = SAssetBundleManager.Instance.LoadAssetBundleAsync("gone.ld", null);
+            Engine.Step(2);
+            Assert.Equal("gem", ((TextAsset)extra.AssetBundleLoader.ResLoader.LoadAsset("Gem")).text);
+            Assert.Null(gone.AssetBundleLoader.ResLoader);
+            Assert.False(gone.IsBundleLoadFinish);
             Close();
         }
 
@@ -154,6 +166,43 @@ namespace XXEngine.Tests
             Object.Destroy(SAssetBundleManager.Instance.gameObject);
             Engine.Step();
             SResources.Mode = LoadMode.Resources;
+        }
+
+        [Fact]
+        public void BundlesWithoutCachedAssetsAreUnloadedAndDroppedDependenciesReload()
+        {
+            SResources.Load("UI/Main/Panel");
+            SAssetBundleManager.LoadAsset("common", "Font");
+            SAssetBundleManager.LoadAssetBundle("ui.shop.ld");
+            SAssetBundleManager.UnLoadBundle("ui.shop");
+            Assert.False(SAssetBundleManager.IsLoadAssetBundle("ui.shop.ld"));
+
+            SResources.UnLoadAsset("UI/Main/Panel");
+            Assert.False(SAssetBundleManager.IsLoadAssetBundle("common.ld"));
+            var font = SAssetBundleManager.LoadAsset("common", "Font");
+            Assert.True(font != null);
+
+            SResources.UnLoadAsset(font);
+            SResources.LoadScene("Scenes/Battle");
+            SResources.UnLoadAllAssetBundle();
+            Assert.False(SAssetBundleManager.IsLoadAssetBundle("scenes.u3d"));
+            Object.Destroy(SAssetBundleManager.Instance.gameObject);
+            Engine.Step();
+            SResources.Mode = LoadMode.Resources;
+        }
+
+        [Fact]
+        public void CachedAssetsAreReleasedByTheirKeyAndListedByType()
+        {
+            var cache = new SAssetBundleObjects();
+            var text = SAssetBundleManager.LoadAsset("ui.main", "Panel");
+            cache.AddResObj("ui/main/panel", text);
+            cache.AddResObj("icon", SAssetBundleManager.LoadAsset("ui.main", "Icon"));
+
+            Assert.Equal(new[] { text }, cache.GetAllResObjs<TextAsset>());
+            cache.ReleaseResObj("ui/main/panel");
+            Assert.False(cache.IsLoadRes("ui/main/panel"));
+            Close();
         }
     }
 }
