@@ -49,6 +49,7 @@ namespace XXEngine.Net
             // The callback runs after a failure too, so callers read IsError to tell the two cases
             // apart. A null callback throws here.
             callback(www.downloadHandler.text);
+            www.Dispose();
         }
 
     }

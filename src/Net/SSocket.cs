@@ -127,6 +127,7 @@ namespace XXEngine.Net
             _remoteIp = new IPEndPoint(addressList[0], port);
             try {
                 _socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+                _socket.Bind(new IPEndPoint(IPAddress.Any, 0)); // 接收前须绑定本地端口
                 Log.Debug("UDPConnect:" + _remoteIp);
                 _connectInfo.IsConnect = true;
                 ReciveAsyn();
@@ -145,59 +146,70 @@ namespace XXEngine.Net
             try {
                 // 异步消息读取（为什么用异步读取：因为同步读取是阻塞环境，不能往下执行，后面写的逻辑就不会执行了）
                 _socket.BeginReceive(data, 0, data.Length, SocketFlags.None, asyncResult => {
-                    int length = _socket.EndReceive(asyncResult); // 获取接收数据长度
+                    int length;
+                    try {
+                        length = _socket.EndReceive(asyncResult); // 获取接收数据长度
+                    } catch (Exception) {
+                        return; // socket已关闭
+                    }
+
+                    // 服务器关闭了连接
+                    if (length <= 0 && _socketType == SSocketType.tcp)
+                        return;
 
                     byte[] tempData = new byte[length];
                     // 把接收到缓存中的数据读取出来
                     Array.Copy(data, 0, tempData, 0, length);
-                    _receiveCache.AddRange(tempData);
+                    lock (_receiveList) {
+                        _receiveCache.AddRange(tempData);
 
-                    //黏包拆包的处理
-                    while (true) {
-                        // 先检测一下缓存中够不够读一个长度
-                        if (_receiveCache.Count < 28) {
-                            break;
-                        }
-
-                        // 检测是否够读一个完整body
-                        // 先获取包的长度
-                        byte[] lenData = _receiveCache.GetRange(2, 4).ToArray();
-                        int allLen = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(lenData, 0));
-
-                        // 包长度至少要包含长度字段本身，否则数据已错乱
-                        if (allLen < 2 + sizeof(int)) {
-                            Log.Error("ReciveAsyn: invalid packet length " + allLen);
-                            _receiveCache.Clear();
-                            break;
-                        }
-
-                        // 检测缓存中的数据够不够读一个body的数据。
-                        if (_receiveCache.Count < allLen) {
-                            break;
-                        }
-
-                        // 从缓存中读取出一个完整的数据
-                        try {
-                            byte[] datas = _receiveCache.GetRange(0, allLen).ToArray();
-
-                            // 把datas封装成ReadPacket
-                            SReadPacket readPk = new SReadPacket(datas);
-
-                            if (_blockMesgIds.Contains(readPk.MesgId)) {
-                                _receiveBlockList.Add(readPk);
-                            } else {
-                                _receiveList.Add(readPk);
-                                if (_receiveList.Count > RecevBufferLimit)
-                                    _receiveList.RemoveAt(0);
+                        //黏包拆包的处理
+                        while (true) {
+                            // 先检测一下缓存中够不够读一个长度
+                            if (_receiveCache.Count < 28) {
+                                break;
                             }
 
-                            Log.Critical(string.Format(">>>收到协议【{0}】 -- BodyLen:{1}", readPk.MesgId, readPk.Body.Length));
-                        } catch (Exception e) {
-                            Log.Error(e);
-                        }
+                            // 检测是否够读一个完整body
+                            // 先获取包的长度
+                            byte[] lenData = _receiveCache.GetRange(2, 4).ToArray();
+                            int allLen = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(lenData, 0));
 
-                        // 从缓存中移除一个数据
-                        _receiveCache.RemoveRange(0, allLen);
+                            // 包长度至少要包含长度字段本身，否则数据已错乱
+                            if (allLen < 2 + sizeof(int)) {
+                                Log.Error("ReciveAsyn: invalid packet length " + allLen);
+                                _receiveCache.Clear();
+                                break;
+                            }
+
+                            // 检测缓存中的数据够不够读一个body的数据。
+                            if (_receiveCache.Count < allLen) {
+                                break;
+                            }
+
+                            // 从缓存中读取出一个完整的数据
+                            try {
+                                byte[] datas = _receiveCache.GetRange(0, allLen).ToArray();
+
+                                // 把datas封装成ReadPacket
+                                SReadPacket readPk = new SReadPacket(datas);
+
+                                if (_blockMesgIds.Contains(readPk.MesgId)) {
+                                    _receiveBlockList.Add(readPk);
+                                } else {
+                                    _receiveList.Add(readPk);
+                                    if (_receiveList.Count > RecevBufferLimit)
+                                        _receiveList.RemoveAt(0);
+                                }
+
+                                Log.Critical(string.Format(">>>收到协议【{0}】 -- BodyLen:{1}", readPk.MesgId, readPk.Body.Length));
+                            } catch (Exception e) {
+                                Log.Error(e);
+                            }
+
+                            // 从缓存中移除一个数据
+                            _receiveCache.RemoveRange(0, allLen);
+                        }
                     }
 
                     // 一直接收、
@@ -250,35 +262,37 @@ namespace XXEngine.Net
 
         // 接受并且均衡分发
         void ReceiveHandlerThread() {
-            SReadPacket readPk = null;
-            if (_receiveList.Count > 0) {   // 均衡分发
-                readPk = _receiveList[0];
-                _receiveList.Remove(readPk);
-                if (_socketType == SSocketType.tcp) {
-                    if (SNetMgr.ReceiveCallBack != null)
-                        SNetMgr.ReceiveCallBack(readPk);
+            lock (_receiveList) {
+                SReadPacket readPk = null;
+                if (_receiveList.Count > 0) {   // 均衡分发
+                    readPk = _receiveList[0];
+                    _receiveList.Remove(readPk);
+                    if (_socketType == SSocketType.tcp) {
+                        if (SNetMgr.ReceiveCallBack != null)
+                            SNetMgr.ReceiveCallBack(readPk);
+                    }
+
+                    if (_socketType == SSocketType.udp) {
+                        if (SUdpNetMgr.ReceiveCallBack != null)
+                            SUdpNetMgr.ReceiveCallBack(readPk);
+                    }
                 }
 
-                if (_socketType == SSocketType.udp) {
-                    if (SUdpNetMgr.ReceiveCallBack != null)
-                        SUdpNetMgr.ReceiveCallBack(readPk);
-                }
-            }
+                // 是否阻塞缓存
+                if (_receiveBlockList.Count > 0 && !SocketBlocking) {
+                    readPk = _receiveBlockList[0];
+                    _receiveBlockList.Remove(readPk);
+                    Log.Critical("剩余阻塞协议数量：" + _receiveBlockList.Count);
 
-            // 是否阻塞缓存
-            if (_receiveBlockList.Count > 0 && !SocketBlocking) {
-                readPk = _receiveBlockList[0];
-                _receiveBlockList.Remove(readPk);
-                Log.Critical("剩余阻塞协议数量：" + _receiveBlockList.Count);
+                    if (_socketType == SSocketType.tcp) {
+                        if (SNetMgr.ReceiveCallBack != null)
+                            SNetMgr.ReceiveCallBack(readPk);
+                    }
 
-                if (_socketType == SSocketType.tcp) {
-                    if (SNetMgr.ReceiveCallBack != null)
-                        SNetMgr.ReceiveCallBack(readPk);
-                }
-
-                if (_socketType == SSocketType.udp) {
-                    if (SUdpNetMgr.ReceiveCallBack != null)
-                        SUdpNetMgr.ReceiveCallBack(readPk);
+                    if (_socketType == SSocketType.udp) {
+                        if (SUdpNetMgr.ReceiveCallBack != null)
+                            SUdpNetMgr.ReceiveCallBack(readPk);
+                    }
                 }
             }
         }
@@ -319,10 +333,12 @@ namespace XXEngine.Net
         }
 
         public void Clear() {
-            _receiveCache.Clear();
-            _sendList.Clear();
-            _receiveList.Clear();
-            _receiveBlockList.Clear();
+            lock (_receiveList) {
+                _receiveCache.Clear();
+                _sendList.Clear();
+                _receiveList.Clear();
+                _receiveBlockList.Clear();
+            }
         }
     }
 }

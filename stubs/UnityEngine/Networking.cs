@@ -78,7 +78,7 @@ namespace UnityEngine.Networking
         public string text { get; internal set; } = "";
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         readonly string m_Url;
         readonly WWWForm m_Form;
@@ -105,6 +105,13 @@ namespace UnityEngine.Networking
         public AsyncOperation Send()
         {
             return new AsyncOperation { m_Task = Transfer() };
+        }
+
+        /// <summary>
+        /// Nothing native to release: the transfer's reply is disposed when it ends.
+        /// </summary>
+        public void Dispose()
+        {
         }
 
         async Task Transfer()

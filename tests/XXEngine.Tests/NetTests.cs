@@ -245,7 +245,8 @@ namespace XXEngine.Tests
                 Assert.True(Engine.StepUntil(() => again));
                 SNetMgr.SendMessage(Packet(9, "back"));
                 Assert.True(Engine.StepUntil(() => got.Count == 6));
-                SNetMgr.Disconnect();
+                // the pending receive ends quietly
+                Assert.DoesNotContain("Exception", Engine.Logged(() => { SNetMgr.Disconnect(); Thread.Sleep(200); }));
             }
         }
 
@@ -260,7 +261,7 @@ namespace XXEngine.Tests
                 Thread.Sleep(100);
                 s.Write(a, 10, a.Length - 10);
                 s.Write(bc);
-                Peer.Echo(s);
+                // then the server closes the connection
             }))
             {
                 var got = Received(new List<int>());
