@@ -16,6 +16,7 @@ namespace XXEngine
     
         public static void SetGroupToNormal(int groupId)
         {
+            _tabButtonBuffer.RemoveAll(btn => btn == null); // 移除已销毁的按钮
             foreach (var stButton in _tabButtonBuffer)
             {
                 if (stButton.GroupId == groupId)

@@ -33,9 +33,9 @@ namespace XXEngine
         {
             WWW www = new WWW(resPath);
             // The callback runs at once and then about every jiangeCallBackTime seconds while
-            // progress is below 1; with 0.5 that is roughly twice per second, plus one final call
-            // after completion.
-            while (www.progress < 1)
+            // progress is below 1 and the download has not ended; with 0.5 that is roughly twice
+            // per second, plus one final call after completion.
+            while (www.progress < 1 && !www.isDone)
             {
                 if (callBack != null) callBack(www);
                 yield return new WaitForSeconds(jiangeCallBackTime);

@@ -161,8 +161,15 @@ namespace XXEngine.Tests
             b.Btn.onClick.Invoke();
 
             Assert.Equal(new[] { "a-normal", "b-high", "c-high" }, new[] { a, b, c }.Select(t => t.Btn.image.sprite.name));
+
+            // a destroyed tab of the group is no longer touched
+            Image gone = c.Btn.image;
+            Done(c.gameObject);
+            a.GroupId = 2;
+            a.Btn.onClick.Invoke();
+            Assert.Equal("c-high", gone.sprite.name);
             STabButtonGroup.Clear();
-            Done(a.gameObject, b.gameObject, c.gameObject);
+            Done(a.gameObject, b.gameObject);
         }
 
         [Fact]
