@@ -12,7 +12,7 @@ namespace XXEngine
             get
             {
                 if (m_Instance == null)
-                    m_Instance = (m_Instance == null) ? new T() : default(T);
+                    m_Instance = new T();
 
                 return m_Instance;
             }

@@ -16,32 +16,32 @@ namespace XXEngine
         /// <param name="handler">Handler  参数为object[]对象，不限数量</param>
         public void AddListener(object key, EventHandler handler)
         {
-            _IsListenerCanAdd(key, handler);
+            _AddListener(key, handler);
         }
 
         public void AddListener(object key, Action handler)
         {
-            _IsListenerCanAdd(key, handler);
+            _AddListener(key, handler);
         }
 
         public void AddListener<T>(object key, Action<T> handler)
         {
-            _IsListenerCanAdd(key, handler);
+            _AddListener(key, handler);
         }
         public void AddListener<T, U>(object key, Action<T, U> handler)
         {
-            _IsListenerCanAdd(key, handler);
+            _AddListener(key, handler);
         }
         public void AddListener<T, U, V>(object key, Action<T, U, V> handler)
         {
-            _IsListenerCanAdd(key, handler);
+            _AddListener(key, handler);
         }
         public void AddListener<T, U, V, W>(object key, Action<T, U, V, W> handler)
         {
-            _IsListenerCanAdd(key, handler);
+            _AddListener(key, handler);
         }
 
-        private void _IsListenerCanAdd(object key, Delegate handler)
+        private void _AddListener(object key, Delegate handler)
         {
             if (handler != null)
             {
@@ -66,36 +66,36 @@ namespace XXEngine
         /// <param name="handler">Handler</param>
         public void RemvoeListener(object key, Action handler)
         {
-            _IsListenerCanRemove(key, handler);
+            _RemoveListener(key, handler);
         }
 
         public void RemvoeListener<T>(object key, Action<T> handler)
         {
-            _IsListenerCanRemove(key, handler);
+            _RemoveListener(key, handler);
         }
 
         public void RemvoeListener<T, U>(object key, Action<T, U> handler)
         {
-            _IsListenerCanRemove(key, handler);
+            _RemoveListener(key, handler);
         }
 
         public void RemvoeListener<T, U, V>(object key, Action<T, U, V> handler)
         {
-            _IsListenerCanRemove(key, handler);
+            _RemoveListener(key, handler);
         }
 
         public void RemvoeListener<T, U, V, W>(object key, Action<T, U, V, W> handler)
         {
-            _IsListenerCanRemove(key, handler);
+            _RemoveListener(key, handler);
         }
 
         public void RemvoeListener(object key, Delegate handler)
         {
             Log.Critical("RemvoeListener key: " + key);
-            _IsListenerCanRemove(key, handler);
+            _RemoveListener(key, handler);
         }
 
-        private void _IsListenerCanRemove(object key, Delegate handler) {
+        private void _RemoveListener(object key, Delegate handler) {
             if (handler != null)
             {
                 if (EventBuffer.ContainsKey(key))

@@ -13,11 +13,7 @@ namespace XXEngine
 {
     public static class EventControl
     {
-        /// <summary>
-        /// The readonly field is assigned in the static constructor; its null initializer runs
-        /// first, so the check there always passes and exactly one Event is created.
-        /// </summary>
-        public readonly static Event Instance = null;
+        public readonly static Event Instance;
         /// <summary>
         /// Maps each owner object to every key and handler pair it added, in order. Adding the same
         /// pair twice stores two entries.
@@ -30,10 +26,7 @@ namespace XXEngine
         }
         static EventControl()
         {
-            if (Instance == null)
-            {
-                Instance = new Event();
-            }
+            Instance = new Event();
         }
         /// <summary>
         /// Each AddListener overload registers on the shared Event first and then records the pair
