@@ -21,7 +21,7 @@ namespace XXEngine
                 SAssetBundleManifestLoader tmpObj = new SAssetBundleManifestLoader(resPath);
 
                 foreach (string bundleName in tmpObj.GetAllAssetBundles()) {
-                    UnitySingleton<SAssetBundleManager>.Instance._manifestHelper.Add(bundleName, tmpObj);
+                    Instance._manifestHelper.Add(bundleName, tmpObj);
                 }
 
                 _manifestDict.Add(resPath, tmpObj);
@@ -31,8 +31,8 @@ namespace XXEngine
 
         /// <param name="bundleName">.ld结尾的</param>
         public static string GetManifestAssetResPath(string bundleName) {
-            if (UnitySingleton<SAssetBundleManager>.Instance._manifestHelper.ContainsKey(bundleName)) {
-                return UnitySingleton<SAssetBundleManager>.Instance._manifestHelper[bundleName].ManifestPath;
+            if (Instance._manifestHelper.ContainsKey(bundleName)) {
+                return Instance._manifestHelper[bundleName].ManifestPath;
             }
 
             return "";
@@ -53,7 +53,7 @@ namespace XXEngine
         /// <param name="bundleName">Bundle包名（必须在打包时包含后缀在加载时不用带后缀）</param>
         public static SAssetBundleRelationManager LoadAssetBundle(string bundleName) {
             // 判断key值（包名）是否在对应Manifest文件中
-            if (!UnitySingleton<SAssetBundleManager>.Instance._manifestHelper.ContainsKey(bundleName)) {
+            if (!Instance._manifestHelper.ContainsKey(bundleName)) {
                 Log.Warning(bundleName + " ManifestAsset Is Not Load...");
                 return null;
             }
@@ -69,7 +69,7 @@ namespace XXEngine
             _loadHelper.Add(bundleName, tmpRelManager);
 
             // 加载所依赖资源
-            string[] dependences = UnitySingleton<SAssetBundleManager>.Instance._manifestHelper[bundleName].GetAllDependencies(bundleName);   // dependencesList
+            string[] dependences = Instance._manifestHelper[bundleName].GetAllDependencies(bundleName);   // dependencesList
             tmpRelManager.SetDependences(dependences);
 
             for (int i = 0; i < dependences.Length; i++) {
@@ -236,7 +236,7 @@ namespace XXEngine
 
             if (IsLoadAssetBundle(bundleName))
             {
-                UnitySingleton<SAssetBundleManager>.Instance.StartCoroutine(_loadHelper[bundleName].AssetBundleLoader.ResLoader.LoadAssetAsync(resName,
+                Instance.StartCoroutine(_loadHelper[bundleName].AssetBundleLoader.ResLoader.LoadAssetAsync(resName,
                     (tmpObj, progress) => {
                         loadingCallBack(tmpObj, progress);
                         if (progress >= 1)
@@ -248,7 +248,7 @@ namespace XXEngine
             }
             else
             {
-                UnitySingleton<SAssetBundleManager>.Instance.StartCoroutine(LoadAssetBundle(bundleName).AssetBundleLoader.ResLoader.LoadAssetAsync(resName,
+                Instance.StartCoroutine(LoadAssetBundle(bundleName).AssetBundleLoader.ResLoader.LoadAssetAsync(resName,
                     (tmpObj, progress) => {
                         loadingCallBack(tmpObj, progress);
                         if (progress >= 1)
@@ -281,7 +281,7 @@ namespace XXEngine
                 return;
 
             if (IsLoadAssetBundle(bundleName)) {
-                UnitySingleton<SAssetBundleManager>.Instance.StartCoroutine(
+                Instance.StartCoroutine(
                     _loadHelper[bundleName].AssetBundleLoader.ResLoader.LoadAllAssetAsync((tmpObj, progress) => {
                         loadingCallBack(tmpObj, progress);
                         if (progress >= 1) {
@@ -289,7 +289,7 @@ namespace XXEngine
                         }
                     }));
             } else {
-                UnitySingleton<SAssetBundleManager>.Instance.StartCoroutine(
+                Instance.StartCoroutine(
                     LoadAssetBundle(bundleName).AssetBundleLoader.ResLoader.LoadAllAssetAsync((tmpObj, progress) => {
                             loadingCallBack(tmpObj, progress);
                             if (progress >= 1) {
@@ -344,7 +344,7 @@ namespace XXEngine
             if (!IsLoadAssetBundle(bundleName)) return;
 
             SAssetBundleRelationManager tmpResManager = _loadHelper[bundleName];
-            string[] dependences = UnitySingleton<SAssetBundleManager>.Instance._manifestHelper[bundleName].GetAllDependencies(bundleName);
+            string[] dependences = Instance._manifestHelper[bundleName].GetAllDependencies(bundleName);
 
             for (int i = 0; i < dependences.Length; i++) {
                 _loadHelper[dependences[i]].RemoveReference(bundleName);
@@ -377,7 +377,7 @@ namespace XXEngine
             _bundleResHelper.Clear();
 
             // manifest才是自定义打包的时候存储依赖关系的信息
-            UnitySingleton<SAssetBundleManager>.Instance._manifestHelper.Clear();
+            Instance._manifestHelper.Clear();
             _manifestDict.Clear();
             Resources.UnloadUnusedAssets(); // 释放缓存
             GC.Collect();

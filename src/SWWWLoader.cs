@@ -13,7 +13,7 @@ namespace XXEngine
     {
         public static void DownLoad(string resPath, Action<WWW> callBack)
         {
-            UnitySingleton<CommonSingleton>.Instance.StartCoroutine(KDownLoad(resPath, callBack));
+            CommonSingleton.Instance.StartCoroutine(KDownLoad(resPath, callBack));
         }
 
         private static IEnumerator KDownLoad(string resPath, Action<WWW> callBack)
@@ -26,7 +26,7 @@ namespace XXEngine
 
         public static void RepeateCallBackDownLoad(string resPath, float jiangeCallBackTime, Action<WWW> callBack)
         {
-            UnitySingleton<CommonSingleton>.Instance.StartCoroutine(DelayDownLoad(resPath, jiangeCallBackTime, callBack));
+            CommonSingleton.Instance.StartCoroutine(DelayDownLoad(resPath, jiangeCallBackTime, callBack));
         }
 
         private static IEnumerator DelayDownLoad(string resPath, float jiangeCallBackTime, Action<WWW> callBack)

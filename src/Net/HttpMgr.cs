@@ -22,11 +22,11 @@ namespace XXEngine.Net
         {
             // Passing null as method leaves the URL unchanged, because concatenating with null
             // adds nothing.
-            UnitySingleton<HttpMgr>.Instance.StartCoroutine(PostEnumerator(url, null, field, arg, callback));
+            Instance.StartCoroutine(PostEnumerator(url, null, field, arg, callback));
         }
         public static void Post(string url, string method, string field, string arg, Action<string> callback)
         {
-            UnitySingleton<HttpMgr>.Instance.StartCoroutine(PostEnumerator(url, method, field, arg, callback));
+            Instance.StartCoroutine(PostEnumerator(url, method, field, arg, callback));
         }
         static IEnumerator PostEnumerator(string url, string method,string field, string arg, Action<string> callback)
         {
