@@ -14,9 +14,9 @@ namespace XXEngine
     {
         private AssetBundle _assetBundle;
 
-        public KAssetBundleResLoader(AssetBundle temAssetBundle)
+        public KAssetBundleResLoader(AssetBundle assetBundle)
         {
-            _assetBundle = temAssetBundle;
+            _assetBundle = assetBundle;
         }
 
         public UnityEngine.Object LoadAsset(string resName)

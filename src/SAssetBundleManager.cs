@@ -205,7 +205,7 @@ namespace XXEngine
         public static T[] LoadAllAssets<T>(string bundleName) where T : Object
         {
             if (!bundleName.EndsWith(".ld")) bundleName += ".ld";
-            Object[] resObjs = null;
+            T[] resObjs = null;
             if (IsLoadAssetBundle(bundleName))
             {
                 resObjs = _loadHelper[bundleName].AssetBundleLoader.ResLoader.LoadAllAssets<T>();
@@ -215,7 +215,7 @@ namespace XXEngine
                 resObjs = LoadAssetBundle(bundleName).AssetBundleLoader.ResLoader.LoadAllAssets<T>();
             }
             AddBundleRes(bundleName, resObjs);
-            return (T[])resObjs;
+            return resObjs;
         }
 
         /// <summary>

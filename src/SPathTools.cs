@@ -49,12 +49,7 @@ namespace XXEngine
 
         public static string GetAppFilePath()
         {
-            // Returns the same value as GetPlatformPersistentDataPath.
-            string folder = GetPlatformPersistentDataPath();
-            string tmpFilePath = "";
-            tmpFilePath = folder;
-
-            return tmpFilePath;
+            return GetPlatformPersistentDataPath();
         }
 
         /// <summary>
