@@ -60,17 +60,17 @@ namespace XXEngine
         public static string GetChangePath(string tmpPath, string curPath, string targetPath)
         {
             string tmpPathStr = "";
-            string[] pathss = tmpPath.Split('/');
-            foreach (string items in pathss)
+            string[] folders = tmpPath.Split('/');
+            foreach (string folder in folders)
             {
-                if (string.IsNullOrEmpty(items)) continue;
-                if (items.Equals(curPath))
+                if (string.IsNullOrEmpty(folder)) continue;
+                if (folder.Equals(curPath))
                 {
                     tmpPathStr += targetPath + '/';
                 }
                 else
                 {
-                    tmpPathStr += items + '/';
+                    tmpPathStr += folder + '/';
                 }
             }
             return tmpPathStr;

@@ -32,12 +32,12 @@ namespace XXEngine
         {
             // Lists every file first, then returns the first whose name without extension equals
             // name exactly (case-sensitive) in enumeration order, or "" when none match.
-            string[] pathStr = Directory.GetFiles(path, "*.*", recursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly);
-            foreach (string paths in pathStr)
+            string[] files = Directory.GetFiles(path, "*.*", recursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly);
+            foreach (string file in files)
             {
-                if (Path.GetFileNameWithoutExtension(paths) == name)
+                if (Path.GetFileNameWithoutExtension(file) == name)
                 {
-                    return paths;
+                    return file;
                 }
             }
             return "";
