@@ -97,7 +97,7 @@ namespace XXEngine.Net
         protected bool HostToNetwork = false;
 
         /// <summary>
-        /// Raw packet bytes. ChangePocketLen replaces this list with a patched copy rather than
+        /// Raw packet bytes. ChangePacketLen replaces this list with a patched copy rather than
         /// editing it in place.
         /// </summary>
         List<byte> dataBuffers = new List<byte>();
@@ -133,10 +133,10 @@ namespace XXEngine.Net
             dataBuffers.AddRange(bytes);
             // Patches after every append, so the length field matches the buffer even when a
             // packet is built in several appends.
-            ChangePocketLen();
+            ChangePacketLen();
         }
 
-        void ChangePocketLen()
+        void ChangePacketLen()
         {
             // Below 6 bytes the 4-byte length slot at bytes 2 to 5 is not complete, so nothing is
             // patched and PacketLen keeps its old value.

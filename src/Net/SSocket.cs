@@ -5,7 +5,6 @@ using System;
 using System.Net;
 using System.Linq;
 using System.Net.Sockets;
-using System.Threading;
 
 
 namespace XXEngine.Net
@@ -17,7 +16,6 @@ namespace XXEngine.Net
     {
         Socket _socket;
         SConnectInfo _connectInfo;
-        Thread _receiveThread;
         IPEndPoint _remoteIp;
 
         // 发送协议缓存集合
@@ -166,17 +164,17 @@ namespace XXEngine.Net
                         //黏包拆包的处理
                         while (true) {
                             // 先检测一下缓存中够不够读一个长度
-                            if (_receiveCache.Count < 28) {
+                            if (_receiveCache.Count < SPacket.PACKET_HEAD) {
                                 break;
                             }
 
                             // 检测是否够读一个完整body
                             // 先获取包的长度
-                            byte[] lenData = _receiveCache.GetRange(2, 4).ToArray();
+                            byte[] lenData = _receiveCache.GetRange(SPacket.PACKET_VER, SPacket.PACKET_LEN).ToArray();
                             int allLen = IPAddress.NetworkToHostOrder(BitConverter.ToInt32(lenData, 0));
 
                             // 包长度至少要包含长度字段本身，否则数据已错乱
-                            if (allLen < 2 + sizeof(int)) {
+                            if (allLen < SPacket.PACKET_VER + SPacket.PACKET_LEN) {
                                 Log.Error("ReciveAsyn: invalid packet length " + allLen);
                                 _receiveCache.Clear();
                                 break;
