@@ -9,7 +9,7 @@ namespace XXEngine {
         /// <summary>
         /// 依赖当前bundle的资源Bundle集合
         /// </summary>
-        List<string> _depedenceBundle_List;
+        List<string> _dependenceBundleList;
         /// <summary>
         /// 引用（用到）的包集合
         /// </summary>
@@ -28,7 +28,7 @@ namespace XXEngine {
         public bool IsBundleLoadFinish { get; private set; }
 
         public SAssetBundleRelationManager(string bundleName) {
-            _depedenceBundle_List = new List<string>();
+            _dependenceBundleList = new List<string>();
             ReferBundleList = new List<string>();
             BundleName = bundleName;
             IsBundleLoadFinish = false;
@@ -38,7 +38,7 @@ namespace XXEngine {
         /// <summary>
         /// Bundle加载完成
         /// </summary>
-        public void BundleFinish(string bundneName) {
+        public void BundleFinish(string bundleName) {
             IsBundleLoadFinish = true;
         }
 
@@ -65,22 +65,22 @@ namespace XXEngine {
         }
 
         // 设置依赖数组
-        public void SetDependences(string[] depences) {
-            if (depences.Length > 0)
-                _depedenceBundle_List.AddRange(depences);
+        public void SetDependences(string[] dependences) {
+            if (dependences.Length > 0)
+                _dependenceBundleList.AddRange(dependences);
         }
 
         // 获取依赖数组
         public List<string> GetDependence() {
-            return _depedenceBundle_List;
+            return _dependenceBundleList;
         }
 
         // 移除依赖数组一个元素
         public void RemoveDependence(string bundleName) {
-            for (int i = 0; i < _depedenceBundle_List.Count; i++) {
-                if (bundleName.Equals(_depedenceBundle_List[i])) {
-                    // 当前的BundleName 依赖于 _depedenceBundle_List[i]
-                    _depedenceBundle_List.RemoveAt(i);
+            for (int i = 0; i < _dependenceBundleList.Count; i++) {
+                if (bundleName.Equals(_dependenceBundleList[i])) {
+                    // 当前的BundleName 依赖于 _dependenceBundleList[i]
+                    _dependenceBundleList.RemoveAt(i);
                     break;
                 }
             }
